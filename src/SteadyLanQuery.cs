@@ -31,7 +31,7 @@ internal class SteadyLanQuery : Query
     private readonly ReadOnlyCollection<byte> queryBytes =
         new ReadOnlyCollection<byte>(SteadyLanCommands.QueryCommand());
 
-    public ReadOnlyCollection<byte> QueryBytes
+    public ReadOnlyCollection<byte> CommandBytes
     {
         get { return queryBytes; }
     }

@@ -1,0 +1,11 @@
+namespace MivaDex.StarIODeviceSetting
+{
+    public enum SteadyLanSetting
+    {
+        Unspecified,
+        Disable,
+        iOS,
+        Android,
+        Windows,
+    }
+}

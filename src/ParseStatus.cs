@@ -1,0 +1,6 @@
+internal enum ParseStatus
+{
+    Success,
+    Incompleted,
+    BadFormat,
+}
