@@ -47,8 +47,9 @@ public class Printer
     {
         while (true)
         {
-            var client = listener.AcceptTcpClient();
-            new Thread(() => Serve(client)) { IsBackground = true }.Start();
+            // One connection at a time, as on the printer: the next waits until this one closes,
+            // so what an earlier connection sent is handled first.
+            Serve(listener.AcceptTcpClient());
         }
     }
 
