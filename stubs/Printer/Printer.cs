@@ -13,8 +13,6 @@ public class Printer
 
     private readonly TcpListener listener;
 
-    private readonly object gate = new object();
-
     private byte mode = 0x00;
 
     private byte? staged = null;
@@ -109,20 +107,17 @@ public class Printer
 
     private void Handle(List<byte> body, NetworkStream stream)
     {
-        lock (gate)
+        if (body[0] == 0x49)
         {
-            if (body[0] == 0x49)
-            {
-                stream.Write(new byte[] { 0x1b, 0x1d, 0x29, 0x4e, 0x02, 0x00, 0x49, 0x01, mode, 0x0a, 0x00 });
-            }
-            else if (body[0] == 0x39)
-            {
-                staged = body[body.Count - 1];
-            }
-            else if ((body[0] == 0x70) && staged.HasValue)
-            {
-                mode = staged.Value;
-            }
+            stream.Write(new byte[] { 0x1b, 0x1d, 0x29, 0x4e, 0x02, 0x00, 0x49, 0x01, mode, 0x0a, 0x00 });
+        }
+        else if (body[0] == 0x39)
+        {
+            staged = body[body.Count - 1];
+        }
+        else if ((body[0] == 0x70) && staged.HasValue)
+        {
+            mode = staged.Value;
         }
     }
 }
