@@ -9,7 +9,7 @@ internal class SteadyLanQuery : Query
     /// <summary>
     /// Throws until a reply has been parsed, so it must not be read before ParseResponse succeeds.
     /// </summary>
-    public MivaDex.StarIODeviceSetting.SteadyLanSetting SteadyLan
+    public SteadyLanSetting SteadyLan
     {
         get
         {
@@ -26,7 +26,7 @@ internal class SteadyLanQuery : Query
         }
     }
 
-    private MivaDex.StarIODeviceSetting.SteadyLanSetting? steadyLan = null;
+    private SteadyLanSetting? steadyLan = null;
 
     private readonly ReadOnlyCollection<byte> queryBytes =
         new ReadOnlyCollection<byte>(SteadyLanCommands.QueryCommand());
