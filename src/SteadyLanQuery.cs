@@ -53,8 +53,7 @@ internal class SteadyLanQuery : Query
         // count 15, starts 0 through 4 are scanned.
         for (var i = 0; i <= (count - replyLength); i++)
         {
-            var current = bytes[i];
-            if (current == 0x1b)
+            if (bytes[i] == 0x1b)
             {
                 if ((bytes[i + 1] == 0x1d)
                     && (bytes[i + 2] == 0x29)
